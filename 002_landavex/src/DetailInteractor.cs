@@ -24,14 +24,14 @@ namespace landavex {
                     var result = await RemoteDataManager.Instance.AttendanceDataService.DoSendAttendance(detailVM);
                     switch (result.Event) {
                         case OutcomeEvents.success:
-                            // When the server answers but ResponseOk is false, the error is only
-                            // tracked and no presenter callback is made, so the busy state is
-                            // never cleared on this path.
+                            // ResponseOk false is an error too, so the busy state is cleared on
+                            // this path as well.
                             if (result.Element.ResponseOk) {
                                 _presenter.ActionSendAttendanceEndedWithSuccess();                                
                             }
                             else {
                                 App.TrackError(new AttendanceException(AttendanceException.Types.invalidData), "DoSendAttendance");
+                                _presenter.ActionSendAttendanceEndedWithError(new AttendanceException(AttendanceException.Types.invalidData));
                             }
                             break;
                         case OutcomeEvents.error:

@@ -57,8 +57,8 @@ namespace landavex {
         }
 
         private bool CheckLastAttendance(string value) {
-            // Attendances[0] is treated as the most recent entry; an empty list would throw here.
-            return (SessionManager.Instance.UserData?.Attendances != null) && SessionManager.Instance.UserData.Attendances[0].Description.Equals(value, System.StringComparison.InvariantCultureIgnoreCase);
+            // Attendances[0] is the most recent entry; an empty or missing list has none to repeat.
+            return (SessionManager.Instance.UserData?.Attendances?.Count > 0) && SessionManager.Instance.UserData.Attendances[0].Description.Equals(value, System.StringComparison.InvariantCultureIgnoreCase);
         }
     }
 }
