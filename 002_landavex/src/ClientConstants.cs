@@ -8,7 +8,7 @@ namespace landavex
             /// Every action is posted to the same script; the action name, not the path, selects
             /// the operation.
             /// </summary>
-            public static readonly string BaseApi = "https://attendance-server.example/api/work";
+            public static readonly string BaseApi = System.Environment.GetEnvironmentVariable("LANDAVEX_BASE_API") ?? "https://attendance-server.example/api/work";
             public static readonly string BaseRequestApiPost = @"/api.php";
         }
 

@@ -48,6 +48,9 @@ namespace landavex.Pages
             IsBusy = true;
             try
             {
+                // The scanner pops itself after this callback returns; yielding first lets it close
+                // before an alert or a page is pushed over it.
+                await Task.Yield();
                 if (RemoteDataManager.Instance.IsConnected)
                 {
                     var result = await RemoteDataManager.Instance.LoginDataService.DoLogin(code);
@@ -66,7 +69,7 @@ namespace landavex.Pages
                         await Navigation.PushAsync(new DetailPage());
                     }
                 }
-                else if (await Task.Run(() => SessionManager.Instance.OfflineLogin(code)))
+                else if (SessionManager.Instance.OfflineLogin(code))
                 {
                     await Navigation.PushAsync(new DetailPage());
                 }

@@ -20,7 +20,7 @@ namespace landavex
 
         private Backup _backup = new Backup();
 
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "landavex.json");
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "landavex.json");
 
         public void InitializeData()
         {
@@ -107,7 +107,6 @@ namespace landavex
 
         private void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(_backup));
         }
 

@@ -68,8 +68,8 @@ namespace landavex.Host
                 {
                     "tap" => () => Tap(argument),
                     "scan" => () => Scan(argument),
-                    "offline" => () => CrossConnectivity.Current.IsConnected = false,
-                    "online" => () => CrossConnectivity.Current.IsConnected = true,
+                    "offline" => () => SetConnected(false),
+                    "online" => () => SetConnected(true),
                     "gps" => () => SetPosition(argument),
                     _ => null
                 };
@@ -128,6 +128,12 @@ namespace landavex.Host
             var scanner = Alerts.Count > 0 ? null : Visible(TopPage()).OfType<ZXingScannerView>().FirstOrDefault(s => s.IsScanning);
             scanner?.RaiseScanResult(new Result(code, null, null, BarcodeFormat.QR_CODE));
             return scanner != null;
+        }
+
+        private static bool SetConnected(bool connected)
+        {
+            CrossConnectivity.Current.IsConnected = connected;
+            return true;
         }
 
         private static bool SetPosition(string argument)

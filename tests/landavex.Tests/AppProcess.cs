@@ -19,7 +19,8 @@ namespace landavex.Tests
         private readonly StringBuilder _output = new StringBuilder();
         private int _read;
 
-        public AppProcess(string program, string arguments, string dataFolder = null, string baseApi = null)
+        /// <summary>Runs a program; the app keeps its saved file in dataFolder, a new one if none is given.</summary>
+        public AppProcess(string program, string arguments, string baseApi = null, string dataFolder = null)
         {
             var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, program + ".dll") + " " + arguments)
             {
@@ -27,11 +28,11 @@ namespace landavex.Tests
                 RedirectStandardOutput = true,
                 UseShellExecute = false
             };
-            if (dataFolder != null)
+            info.Environment["XDG_DATA_HOME"] = dataFolder ?? NewDataFolder();
+            if (baseApi != null)
             {
-                info.Environment["XDG_DATA_HOME"] = dataFolder;
+                info.Environment["LANDAVEX_BASE_API"] = baseApi;
             }
-            info.Environment["LANDAVEX_BASE_API"] = baseApi ?? "http://127.0.0.1:1/api/work";
             _process = Process.Start(info);
             _process.OutputDataReceived += (sender, e) =>
             {
@@ -85,6 +86,21 @@ namespace landavex.Tests
                 _process.Kill(true);
             }
             _process.WaitForExit();
+        }
+
+        /// <summary>Starts the server stand-in on a free loopback port; baseApi is the app's address of it.</summary>
+        public static AppProcess Server(out string baseApi)
+        {
+            var port = FreePort();
+            var server = new AppProcess("server", port.ToString());
+            server.Expect("listening");
+            baseApi = "http://127.0.0.1:" + port + "/api/work";
+            return server;
+        }
+
+        public static string NewDataFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "landavex-" + Guid.NewGuid().ToString("N"));
         }
 
         public static int FreePort()
