@@ -15,6 +15,14 @@ namespace landavex.Tests
             host.Send("scan " + badge);
         }
 
+        /// <summary>After the command the detail page is no longer busy and ENTRATA and USCITA are enabled.</summary>
+        private static void ExpectButtonsEnabledAfter(AppProcess host, string command)
+        {
+            var screen = host.Expect("> " + command, "| [ USCITA ]");
+            Assert.DoesNotContain("[busy]", screen);
+            Assert.DoesNotContain("(disabled)", screen);
+        }
+
         private static JArray SavedAttendances(string dataFolder)
         {
             return (JArray)JObject.Parse(File.ReadAllText(Path.Combine(dataFolder, "landavex.json")))["Attendances"];
@@ -55,9 +63,7 @@ namespace landavex.Tests
             host.Send("tap ENTRATA");
             host.Expect("ALERT: Attenzione", "Si sta tentando di effettuare una doppia entrata. Procedere comunque?", "[ Sì ]  [ No ]");
             host.Send("tap No");
-            var afterNo = host.Expect("> tap No", "| [ USCITA ]");
-            Assert.DoesNotContain("[busy]", afterNo);
-            Assert.DoesNotContain("(disabled)", afterNo);
+            ExpectButtonsEnabledAfter(host, "tap No");
             host.Send("tap ENTRATA");
             host.Expect("ALERT: Attenzione");
             host.Send("tap Sì");
@@ -83,9 +89,7 @@ namespace landavex.Tests
             unknownBadge.Send("tap ENTRATA");
             unknownBadge.Expect("| Errore", "| Si è verificato un errore imprevisto. Riprovare");
             unknownBadge.Send("tap OK");
-            var afterError = unknownBadge.Expect("> tap OK", "| [ USCITA ]");
-            Assert.DoesNotContain("[busy]", afterError);
-            Assert.DoesNotContain("(disabled)", afterError);
+            ExpectButtonsEnabledAfter(unknownBadge, "tap OK");
 
             unknownBadge.Send("offline");
             unknownBadge.Send("tap ENTRATA");
@@ -102,9 +106,7 @@ namespace landavex.Tests
             unreachable.Send("tap USCITA");
             unreachable.Expect("[Crashes] TrackError AttendanceException", "| Errore");
             unreachable.Send("tap OK");
-            afterError = unreachable.Expect("> tap OK", "| [ USCITA ]");
-            Assert.DoesNotContain("[busy]", afterError);
-            Assert.DoesNotContain("(disabled)", afterError);
+            ExpectButtonsEnabledAfter(unreachable, "tap OK");
             Assert.DoesNotContain("recorded:", server.Output);
         }
 

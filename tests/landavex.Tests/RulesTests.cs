@@ -1,4 +1,3 @@
-using landavex;
 using Xunit;
 
 namespace landavex.Tests
