@@ -20,7 +20,7 @@ namespace landavex
 
         private Backup _backup = new Backup();
 
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "landavex.json");
+        private static readonly string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "landavex.json");
 
         public void InitializeData()
         {
