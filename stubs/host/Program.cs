@@ -1,7 +1,7 @@
 // Stand-in for the Android platform, which does not run here: a console program that does the
 // platform's part for Xamarin.Forms (main-thread queue, timers, alerts, page appearing), creates
 // and starts the app, prints the screen as text after every change and reads the user's commands,
-// one a line: tap TEXT, scan CODE, offline, online, gps LAT LON, quit.
+// one a line: tap TEXT, scan CODE, back, offline, online, gps LAT LON, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -67,6 +67,7 @@ namespace landavex.Host
                 {
                     "tap" => () => Tap(argument),
                     "scan" => () => Scan(argument),
+                    "back" => Back,
                     "offline" => () => SetConnected(false),
                     "online" => () => SetConnected(true),
                     "gps" => () => SetPosition(argument),
@@ -74,7 +75,7 @@ namespace landavex.Host
                 };
                 if (command == null)
                 {
-                    Console.WriteLine("unknown command; use: tap TEXT, scan CODE, offline, online, gps LAT LON, quit");
+                    Console.WriteLine("unknown command; use: tap TEXT, scan CODE, back, offline, online, gps LAT LON, quit");
                     continue;
                 }
                 // Each command waits up to 10 s for its target to be on screen.
@@ -127,6 +128,29 @@ namespace landavex.Host
             var scanner = Alerts.Count > 0 ? null : Visible(TopPage()).OfType<ZXingScannerView>().FirstOrDefault(s => s.IsScanning);
             scanner?.RaiseScanResult(new Result(code, null, null, BarcodeFormat.QR_CODE));
             return scanner != null;
+        }
+
+        /// <summary>
+        /// The device's back button: it cancels an alert, else closes the top popup unless the
+        /// popup keeps it, else goes back from the current page.
+        /// </summary>
+        private static bool Back()
+        {
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (Alerts.Count > 0)
+            {
+                Alerts[^1].SetResult(false);
+                Alerts.RemoveAt(Alerts.Count - 1);
+            }
+            else if (popup == null)
+            {
+                _app.MainPage.SendBackButtonPressed();
+            }
+            else if (!popup.SendBackButtonPressed())
+            {
+                PopupNavigation.Instance.PopAsync();
+            }
+            return true;
         }
 
         private static bool SetConnected(bool connected)
