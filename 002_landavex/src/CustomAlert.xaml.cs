@@ -50,9 +50,10 @@ namespace landavex
         {
             try
             {
-                // Exceptions from popping are discarded, since async void has no caller to observe
-                // them.
-                await Navigation.PopPopupAsync();
+                // Removes this alert, not whatever popup is on top; the exception when it is already
+                // closed (by the background or the back button) is discarded, since async void has
+                // no caller to observe it.
+                await Navigation.RemovePopupPageAsync(this);
             }
             catch
             {

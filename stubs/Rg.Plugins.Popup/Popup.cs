@@ -1,5 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup package (not served here): a popup page and the popup stack
-// that PushPopupAsync and PopPopupAsync work on. The host draws the top popup over the current page.
+// that PushPopupAsync, PopPopupAsync and RemovePopupPageAsync work on. The host draws the top popup over the current page.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -39,6 +39,15 @@ namespace Rg.Plugins.Popup.Services
             _popupStack.RemoveAt(_popupStack.Count - 1);
             return Task.CompletedTask;
         }
+
+        public Task RemovePageAsync(PopupPage page, bool animate = true)
+        {
+            if (!_popupStack.Remove(page))
+            {
+                throw new InvalidOperationException("The page is not in the PopupStack");
+            }
+            return Task.CompletedTask;
+        }
     }
 }
 
@@ -54,6 +63,11 @@ namespace Rg.Plugins.Popup.Extensions
         public static Task PopPopupAsync(this INavigation sender, bool animate = true)
         {
             return PopupNavigation.Instance.PopAsync(animate);
+        }
+
+        public static Task RemovePopupPageAsync(this INavigation sender, PopupPage page, bool animate = true)
+        {
+            return PopupNavigation.Instance.RemovePageAsync(page, animate);
         }
     }
 }

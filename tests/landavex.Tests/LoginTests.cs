@@ -37,6 +37,16 @@ namespace landavex.Tests
             host.Expect("| POPUP", "| Errore", "| Badge non riconosciuto");
             host.Send("tap OK");
             host.Expect("| Gestore Presenze VELLENO", "| [ SCANSIONA BADGE ]");
+            // An alert closed by the back button leaves the scanner opened after it alone.
+            host.Send("tap SCANSIONA BADGE");
+            host.Send("scan B999");
+            host.Expect("| Badge non riconosciuto");
+            host.Send("back");
+            host.Send("tap SCANSIONA BADGE");
+            host.Expect("> back", "| (camera: scanning)");
+            Thread.Sleep(8500);
+            host.Send("scan B001");
+            host.Expect("| Mario Rossi");
 
             unreachable.Send("tap SCANSIONA BADGE");
             unreachable.Send("scan B001");
