@@ -46,7 +46,7 @@ namespace landavex
             {
                 // Birthday must be exactly eight digits as yyyyMMdd, e.g. "19850312" gives
                 // "12/03/1985"; a null or differently shaped value throws here.
-                return DateTime.ParseExact(Birthday, "yyyyMMdd", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy");
+                return DateTime.ParseExact(Birthday, "yyyyMMdd", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
             }
         }
         public string City { get; private set; }
