@@ -1,5 +1,6 @@
 // Stand-in for the Rg.Plugins.Popup package (not served here): a popup page and the popup stack
-// that PushPopupAsync, PopPopupAsync and RemovePopupPageAsync work on. The host draws the top popup over the current page.
+// that PushPopupAsync, PopPopupAsync and RemovePopupPageAsync work on. The host draws the top popup
+// over the current page.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

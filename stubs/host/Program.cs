@@ -136,13 +136,12 @@ namespace landavex.Host
         /// </summary>
         private static bool Back()
         {
-            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             if (Alerts.Count > 0)
             {
-                Alerts[^1].SetResult(false);
-                Alerts.RemoveAt(Alerts.Count - 1);
+                return Tap(Alerts[^1].Cancel);
             }
-            else if (popup == null)
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup == null)
             {
                 _app.MainPage.SendBackButtonPressed();
             }
