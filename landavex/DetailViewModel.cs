@@ -55,7 +55,7 @@ namespace landavex {
         /// <summary>
         /// The session token is read when the request is built, not when the record was created.
         /// </summary>
-        public AttendanceModelRequest GenerateLoginRequest(string action) {
+        public AttendanceModelRequest GenerateAttendanceRequest(string action) {
             return new AttendanceModelRequest() {
                 Action = action,
                 Token = SessionManager.Token,

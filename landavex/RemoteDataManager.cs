@@ -70,7 +70,7 @@ namespace landavex
     {
         public Task<Outcome<AttendanceModel, AttendanceException>> DoSendAttendance(DetailViewModel detailVM)
         {
-            var request = detailVM.GenerateLoginRequest(ClientConstants.Attendance.Action);
+            var request = detailVM.GenerateAttendanceRequest(ClientConstants.Attendance.Action);
             return RemoteDataManager.Send<AttendanceModel, AttendanceException>(ClientConstants.Attendance.Resource.ResourcePath, request,
                 ClientConstants.Attendance.Resource.StatusCode.Ok, AttendanceException.FromRemoteException,
                 e => new AttendanceException(AttendanceException.Types.nointernet, e.Message, e));

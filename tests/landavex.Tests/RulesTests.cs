@@ -35,7 +35,7 @@ namespace landavex.Tests
             var saved = new AttendanceBackupModel { IdTechnician = 7, Attendance = "Uscita", Date = 20261201, Time = 90507, Lat = 45.07, Lon = 7.68 };
             SessionManager.Token = "BADGE-7";
 
-            var request = new DetailViewModel(saved).GenerateLoginRequest("sendAttendance");
+            var request = new DetailViewModel(saved).GenerateAttendanceRequest("sendAttendance");
 
             Assert.Equal(("sendAttendance", "BADGE-7", 7, "Uscita"), (request.Action, request.Token, request.IdTechnician, request.Description));
             Assert.Equal((20261201, 90507, 45.07, 7.68), (request.Date, request.Time, request.Lat, request.Lon));
