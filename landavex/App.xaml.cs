@@ -61,20 +61,20 @@ namespace landavex
         {
             try
             {
-                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
-                if (status != PermissionStatus.Granted)
+                var storageStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                if (storageStatus != PermissionStatus.Granted)
                 {
                     await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage);
-                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
-                    status = results[Permission.Storage];
+                    var storageResults = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                    storageStatus = storageResults[Permission.Storage];
                 }
 
-                var status2 = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
-                if (status2 != PermissionStatus.Granted)
+                var locationStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
+                if (locationStatus != PermissionStatus.Granted)
                 {
                     await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Location);
-                    var results2 = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
-                    status2 = results2[Permission.Location];
+                    var locationResults = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
+                    locationStatus = locationResults[Permission.Location];
                 }
             }
             catch (Exception)
@@ -334,9 +334,7 @@ namespace landavex
             methodLock.EnterWriteLock();
             try
             {
-                var ConnectivityStatusAlert = ConnectivityStatus.Instance;
-
-                var isConnected = ConnectivityStatusAlert.IsConnected;
+                var isConnected = ConnectivityStatus.Instance.IsConnected;
                 // Only a change to connected triggers a resend. The status is read again here when
                 // the event fires rather than taken from the event.
                 if (isConnected)
