@@ -77,7 +77,7 @@ namespace landavex {
         /// becomes generic and keeps the remote message.
         /// </summary>
         public static AttendanceException FromRemoteException(RemoteException exception) {
-            if (exception.StatusCode == 400) {
+            if (exception.StatusCode == ClientConstants.Attendance.Resource.StatusCode.Malformed) {
                 return new AttendanceException(Types.invalidData, exception.Message);
             }
             return new AttendanceException(Types.generic, exception.Message);
@@ -146,7 +146,7 @@ namespace landavex {
         /// Same rule as attendance: 400 gives invalidData, anything else gives generic.
         /// </summary>
         public static LoginException FromRemoteException(RemoteException exception) {
-            if (exception.StatusCode == 400) {
+            if (exception.StatusCode == ClientConstants.Login.Resource.StatusCode.Malformed) {
                 return new LoginException(Types.invalidData, exception.Message);
             }
             return new LoginException(Types.generic, exception.Message);
@@ -201,7 +201,7 @@ namespace landavex {
         }
 
         public static ParameterException FromRemoteException(RemoteException exception) {
-            if (exception.StatusCode == 400) {
+            if (exception.StatusCode == ClientConstants.Parameter.Resource.StatusCode.Malformed) {
                 return new ParameterException(Types.invalidData, exception.Message);
             }
             else
