@@ -167,7 +167,7 @@ namespace landavex.Host
 
         private static Page TopPage()
         {
-            return (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? ((NavigationPage)_app.MainPage).CurrentPage;
+            return PopupNavigation.Instance.PopupStack.LastOrDefault() ?? ((NavigationPage)_app.MainPage).CurrentPage;
         }
 
         /// <summary>
